@@ -1,0 +1,20 @@
+namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
+{
+    /// <summary>
+    /// Here ScriptToFile comes last, so it is set only after the earlier parameters have already
+    /// been checked for support.
+    /// </summary>
+    public sealed class UpgradeDatabaseCommandDescriptor : CommandDescriptor
+    {
+        public UpgradeDatabaseCommandDescriptor()
+            :base("Upgrade", "Upgrades an EstimatorFLEX database to the current version.")
+        {
+            AddParamerer(new ServerNameCommandParameter());
+            AddParamerer(new UseWindowsAuthenticationCommandParameter());
+            AddParamerer(new DatabaseAdminUserCommandParameter());
+            AddParamerer(new DatabaseAdminUserPasswordCommandParameter());
+            AddParamerer(new DatabaseNameCommandParameter());
+            AddParamerer(new ScriptToFileCommandParameter());
+        }
+    }
+}
