@@ -101,6 +101,9 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         CommandLineApplication CreateApplication()
         {
             var app = new CommandLineApplication(throwOnUnexpectedArg: true);
+            // Options such as -al have two-letter short names, which the parser reads as clustered
+            // one-letter options unless clustering is off; subcommands inherit the setting.
+            app.ClusterOptions = false;
             Assembly assembly = GetType().GetTypeInfo().Assembly;
 
             app.Name = assembly.GetName().Name;

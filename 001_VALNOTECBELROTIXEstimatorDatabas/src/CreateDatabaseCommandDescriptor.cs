@@ -14,6 +14,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
             AddParamerer(new UseWindowsAuthenticationCommandParameter());
             // Passing true means the database name is not asked for when scripting to a file.
             AddParamerer(new DatabaseNameCommandParameter(true));
+            AddParamerer(new DropExistingDatabaseCommandParameter());
             AddParamerer(new SysAdminLoginCommandParameter());
             AddParamerer(new SysAdminPasswordCommandParameter());
             AddParamerer(new SysAdminNameCommandParameter());

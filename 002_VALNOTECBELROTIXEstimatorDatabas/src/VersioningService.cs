@@ -32,11 +32,11 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup {
             var userField = new DatabaseFieldInfo("User", DatabaseFieldType.String);
 
             var fields = new List<DatabaseFieldInfo> { versionField, timestampField, userField };
-            // Rows are sorted by Version and only the top row is used, so which version counts
-            // depends on the facade's sort direction.
+            // Rows are sorted by Version, highest first, and only the top row is used, so the
+            // latest stamp counts.
             var sortFields = new DatabaseFieldInfo[] { versionField };
 
-            var queryResult = dbFacade.GetTableData(dbName, versionInfo.Database.TableName, fields, null, sortFields);
+            var queryResult = dbFacade.GetTableData(dbName, versionInfo.Database.TableName, fields, null, sortFields, false);
             // The version table exists but has no rows, which is an error rather than a fallback
             // to the default.
             if (!queryResult.HasData()) throw new NoVersionInformationFoundException();
@@ -48,7 +48,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup {
             // already read.
             if (!dbFacade.TableExists(dbName, versionInfo.StoredProcedures.TableName)) return versionInfo;
 
-            queryResult = dbFacade.GetTableData(dbName, versionInfo.StoredProcedures.TableName, fields, null, sortFields);
+            queryResult = dbFacade.GetTableData(dbName, versionInfo.StoredProcedures.TableName, fields, null, sortFields, false);
             // Unlike the database table, an empty stored-procedure table is not an error and
             // leaves the default in place.
             if (queryResult.HasData()) {

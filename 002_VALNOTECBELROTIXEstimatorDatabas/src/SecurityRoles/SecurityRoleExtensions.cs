@@ -47,7 +47,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles {
         }
 
         /// <summary>
-        /// Writes rows only for permissions other than None; features left at None get no row.
+        /// Writes rows only for permissions other than Empty; features left at Empty get no row.
         /// </summary>
         public static void AddSecurityRolePermisionsScript(this StringBuilder builder, SecurityRoleInfo source, IDatabaseFacade dbFacade, string dbName) {
             foreach (var permission in source.GetActivePermissions()) {

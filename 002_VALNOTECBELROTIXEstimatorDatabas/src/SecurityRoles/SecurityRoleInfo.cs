@@ -70,7 +70,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles {
         public IEnumerable<SecurityRolePermission> GetActivePermissions() {
             return permissions
                 .Values
-                .Where(p => p.PermissionSet != PermissionSet.None);
+                .Where(p => p.PermissionSet != PermissionSet.Empty);
         }
 
         public override string ToString() {

@@ -1,0 +1,1 @@
+-- EstimatorFLEX stored procedures: none at this version.

@@ -1,0 +1,1 @@
+-- Upgrade to 102: no schema change.

@@ -1,0 +1,1 @@
+-- Upgrade to 103: no schema change.

@@ -1,0 +1,1 @@
+-- Upgrade to 104: no schema change.

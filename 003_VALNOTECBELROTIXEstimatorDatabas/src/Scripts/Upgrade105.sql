@@ -1,0 +1,1 @@
+-- Upgrade to 105: no schema change.

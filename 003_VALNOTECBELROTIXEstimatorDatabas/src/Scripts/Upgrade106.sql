@@ -1,0 +1,1 @@
+-- Upgrade to 106: no schema change.

@@ -1,0 +1,1 @@
+-- Upgrade to 107: no schema change.
