@@ -20,6 +20,7 @@ namespace SqlServerStandIn
         public TdsSession(TcpClient client, string folder)
         {
             this.client = client;
+            client.NoDelay = true;
             stream = client.GetStream();
             engine = new SqlEngine(folder);
         }
@@ -114,9 +115,14 @@ namespace SqlServerStandIn
             {
                 var length = Math.Min(PacketSize - 8, data.Length - offset);
                 var last = offset + length == data.Length;
-                var total = length + 8;
-                stream.Write(new byte[] { type, (byte)(last ? 0x01 : 0x00), (byte)(total >> 8), (byte)total, 0, 0, 1, 0 }, 0, 8);
-                stream.Write(data, offset, length);
+                var packet = new byte[length + 8];
+                packet[0] = type;
+                packet[1] = (byte)(last ? 0x01 : 0x00);
+                packet[2] = (byte)(packet.Length >> 8);
+                packet[3] = (byte)packet.Length;
+                packet[6] = 1;
+                Array.Copy(data, offset, packet, 8, length);
+                stream.Write(packet, 0, packet.Length);
                 offset += length;
             } while (offset < data.Length);
             stream.Flush();
