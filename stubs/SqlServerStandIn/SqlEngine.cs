@@ -192,7 +192,7 @@ namespace SqlServerStandIn
             {
                 declared = reader.GetDataTypeName(ordinal).ToLowerInvariant();
             }
-            catch (InvalidOperationException)
+            catch (Exception)
             {
                 declared = "nvarchar";
             }

@@ -33,7 +33,7 @@ namespace SqlServerStandIn
                 {
                     var reply = new TokenWriter();
                     // A request on a connection taken back from the pool starts a fresh session.
-                    if ((status & 0x18) != 0 && !Guard(reply, engine.Reset))
+                    if ((status & 0x08) != 0 && !Guard(reply, engine.Reset))
                     {
                         Send(reply, 0x04);
                         continue;
@@ -51,8 +51,9 @@ namespace SqlServerStandIn
                     Send(reply, 0x04);
                 }
             }
-            catch (IOException)
+            catch (Exception)
             {
+                // A broken or unexpected request ends this connection only.
             }
             finally
             {
@@ -141,10 +142,17 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// Any user and password are let in; the database named in the login must exist.
+        /// Any user and password are let in; Windows authentication is not offered, and the
+        /// database named in the login must exist.
         /// </summary>
         private void DoLogin(byte[] payload, TokenWriter reply)
         {
+            if ((payload[25] & 0x80) != 0)
+            {
+                reply.Error(18452, "Login failed. The stand-in does not offer Windows authentication.");
+                reply.Done(0xFD, 0x02, 0, 0);
+                return;
+            }
             var offset = BitConverter.ToUInt16(payload, 68);
             var length = BitConverter.ToUInt16(payload, 70);
             var database = Encoding.Unicode.GetString(payload, offset, length * 2);
