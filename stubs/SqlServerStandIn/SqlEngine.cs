@@ -149,10 +149,11 @@ namespace SqlServerStandIn
                 using (var command = Command(sql, parameters))
                 using (var reader = command.ExecuteReader())
                 {
-                    var result = new StatementResult();
+                    var result = new StatementResult { Rows = new List<object[]>() };
                     if (reader.FieldCount > 0)
                     {
-                        result.Rows = new List<object[]>();
+                        // Read before the rows: for an expression SQLite names the kind of the first value.
+                        var declared = Enumerable.Range(0, reader.FieldCount).Select(i => DeclaredType(reader, i)).ToList();
                         while (reader.Read())
                         {
                             var row = new object[reader.FieldCount];
@@ -160,19 +161,11 @@ namespace SqlServerStandIn
                             result.Rows.Add(row);
                         }
                         result.Columns = Enumerable.Range(0, reader.FieldCount)
-                            .Select(i => new Column { Name = reader.GetName(i), Type = TypeOf(reader, i, result.Rows) })
+                            .Select(i => new Column { Name = reader.GetName(i), Type = TypeOf(declared[i], i, result.Rows) })
                             .ToList();
-                        result.RowCount = result.Rows.Count;
-                    }
-                    else
-                    {
-                        result.Rows = new List<object[]>();
                     }
                     reader.Close();
-                    if (result.Columns == null)
-                    {
-                        result.RowCount = Math.Max(0, reader.RecordsAffected);
-                    }
+                    result.RowCount = result.Columns != null ? result.Rows.Count : Math.Max(0, reader.RecordsAffected);
                     return result;
                 }
             }
@@ -182,20 +175,23 @@ namespace SqlServerStandIn
             }
         }
 
-        /// <summary>
-        /// The declared type of the column, else the kind of its first value.
-        /// </summary>
-        private static TdsType TypeOf(SqliteDataReader reader, int ordinal, List<object[]> rows)
+        private static string DeclaredType(SqliteDataReader reader, int ordinal)
         {
-            string declared;
             try
             {
-                declared = reader.GetDataTypeName(ordinal).ToLowerInvariant();
+                return reader.GetDataTypeName(ordinal).ToLowerInvariant();
             }
             catch (Exception)
             {
-                declared = "nvarchar";
+                return "nvarchar";
             }
+        }
+
+        /// <summary>
+        /// The declared type of the column, else the kind of its first value.
+        /// </summary>
+        private static TdsType TypeOf(string declared, int ordinal, List<object[]> rows)
+        {
             var first = rows.Select(r => r[ordinal]).FirstOrDefault(v => v != null && !(v is DBNull));
             if (declared.Contains("int"))
             {

@@ -112,52 +112,41 @@ namespace SqlServerStandIn
 
         private void Value(TdsType type, object value)
         {
-            var isNull = value == null || value is DBNull;
+            if (value == null || value is DBNull)
+            {
+                if (type == TdsType.NVarChar || type == TdsType.VarBinary)
+                {
+                    Bytes(0xFF, 0xFF);
+                }
+                else
+                {
+                    Byte(0);
+                }
+                return;
+            }
             switch (type)
             {
                 case TdsType.Int:
+                    Byte(4);
+                    Int(Convert.ToInt32(value, CultureInfo.InvariantCulture));
+                    break;
                 case TdsType.BigInt:
+                    Byte(8);
+                    Long(Convert.ToInt64(value, CultureInfo.InvariantCulture));
+                    break;
                 case TdsType.Bit:
+                    Bytes(1, (byte)(Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0 ? 1 : 0));
+                    break;
                 case TdsType.Float:
+                    Byte(8);
+                    Bytes(BitConverter.GetBytes(Convert.ToDouble(value, CultureInfo.InvariantCulture)));
+                    break;
                 case TdsType.Guid:
-                    if (isNull)
-                    {
-                        Byte(0);
-                    }
-                    else if (type == TdsType.Int)
-                    {
-                        Byte(4);
-                        Int(Convert.ToInt32(value, CultureInfo.InvariantCulture));
-                    }
-                    else if (type == TdsType.BigInt)
-                    {
-                        Byte(8);
-                        Long(Convert.ToInt64(value, CultureInfo.InvariantCulture));
-                    }
-                    else if (type == TdsType.Bit)
-                    {
-                        Bytes(1, (byte)(Convert.ToInt64(value, CultureInfo.InvariantCulture) != 0 ? 1 : 0));
-                    }
-                    else if (type == TdsType.Float)
-                    {
-                        Byte(8);
-                        Bytes(BitConverter.GetBytes(Convert.ToDouble(value, CultureInfo.InvariantCulture)));
-                    }
-                    else
-                    {
-                        Byte(16);
-                        Bytes((value is byte[] raw ? new Guid(raw) : Guid.Parse(Convert.ToString(value, CultureInfo.InvariantCulture))).ToByteArray());
-                    }
+                    Byte(16);
+                    Bytes((value is byte[] raw ? new Guid(raw) : Guid.Parse(Convert.ToString(value, CultureInfo.InvariantCulture))).ToByteArray());
                     break;
                 default:
-                    if (isNull)
-                    {
-                        Bytes(0xFF, 0xFF);
-                        break;
-                    }
-                    var data = type == TdsType.VarBinary && value is byte[] bytes
-                        ? bytes
-                        : Encoding.Unicode.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
+                    var data = value as byte[] ?? Encoding.Unicode.GetBytes(Convert.ToString(value, CultureInfo.InvariantCulture));
                     UShort(data.Length);
                     Bytes(data);
                     break;
