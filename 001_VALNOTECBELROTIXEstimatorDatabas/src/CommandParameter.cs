@@ -55,12 +55,12 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         protected abstract void AssignParameterCore(CommandContext context, string value);
 
         /// <summary>
-        /// Arguments are always prompted for. Options are prompted for only when they take a value
-        /// and none was given; flags are never prompted for.
+        /// Arguments, and options that take a value, are prompted for only when none was given;
+        /// flags are never prompted for.
         /// </summary>
         public virtual bool ShouldRequestValue(string value)
         {
-            return !IsOption || (RequiresArgument && !VALNOTEC.BELROTIX.StringUtils.HasValue(value));
+            return (!IsOption || RequiresArgument) && !VALNOTEC.BELROTIX.StringUtils.HasValue(value);
         }
 
         public bool IsSupported(CommandContext context)

@@ -143,7 +143,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
         private void MapServerConnectionInfoToContext(CommandContext context)
         {
             var info = context.GetServerInfo();
-            info.ServeName = options.ServeName;
+            if (options.ServeName.IsPresent()) { info.ServeName = options.ServeName; }
 
             if (options.DatabaseUser.IsPresent()) { info.DatabaseUser = options.DatabaseUser; }
             if (options.DatabaseUserPassword.IsPresent()) { info.DatabaseUserPassword = options.DatabaseUserPassword; }

@@ -2,8 +2,10 @@ using VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Abstractions;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Linq;
 using System.Text;
+using System.Text.RegularExpressions;
 using Microsoft.Extensions.DependencyInjection;
 
 
@@ -113,13 +115,12 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                     {
                         try
                         {
-                            // If the rollback itself fails, that exception is thrown in place of
-                            // the original error, and the original is lost.
                             transaction.Rollback();
                         }
-                        catch (Exception ex2)
+                        catch (Exception)
                         {
-                            throw ex2;
+                            // A failed rollback is passed over, so the original error below is
+                            // the one thrown.
                         }
                     }
 
@@ -185,7 +186,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                     // rows count.
                     string query = $"select * from [{this.EscapeIdentifier(table)}]";
 
-                    if (conditions != null)
+                    if (conditions != null && conditions.Any())
                     {
                         // Condition field names go into the SQL unescaped; only their values
                         // travel as parameters. Each field needs a distinct name, because a
@@ -262,7 +263,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                         {
                             foreach (var v in values)
                             {
-                                command.Parameters.Add(v.Field.Name, this.MapType(v.Field.FieldType)).Value = v.Value;
+                                command.Parameters.Add(v.Field.Name, this.MapType(v.Field.FieldType)).Value = v.Value ?? DBNull.Value;
                             }
                         }
 
@@ -363,7 +364,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                     // Select fields and order-by fields are written into the SQL as given, without
                     // brackets, so names with spaces or reserved words need quoting by the caller.
                     string query = $"select {this.GetSelectFields(fields)} from [{this.EscapeIdentifier(table)}]";
-                    if (conditions != null)
+                    if (conditions != null && conditions.Any())
                     {
                         query += $" where {this.GetCondition(conditions)}";
                     }
@@ -519,13 +520,9 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
         {
             string[] splitters = new[] { Constants.SqlSplitString };
 
-            StringBuilder scriptBuilder = new StringBuilder(script);
-            // Only "go" and "Go" at the start of a line are recognised; "GO" and "gO" are left in
-            // the script. The match is a plain substring, so a line that starts with a word like
-            // "goto" is also split there.
-            scriptBuilder.Replace(Environment.NewLine + "go", Constants.SqlSplitString);
-            scriptBuilder.Replace(Environment.NewLine + "Go", Constants.SqlSplitString);
-            script = scriptBuilder.ToString();
+            // Only "go" and "Go" standing as a word at the start of a line are recognised; "GO"
+            // and "gO" are left in the script, and so is a line that starts with a word like "goto".
+            script = Regex.Replace(script, Regex.Escape(Environment.NewLine) + "(go|Go)(?=\\s|$)", Constants.SqlSplitString);
 
             // RemoveEmptyEntries drops empty parts, but parts that contain only whitespace remain
             // and are filtered by the caller.
@@ -585,18 +582,22 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
             StringBuilder result = new StringBuilder();
             foreach (var f in fields)
             {
-                // Nvarchar and Guid values are quoted and have their apostrophes doubled, for
-                // example O'Neil becomes 'O''Neil'; other types are written with ToString as they
-                // are.
-                bool @string = this.InsertFieldAsString(f.Field);
+                // Nvarchar, Guid and DateTime values are quoted and have their apostrophes doubled,
+                // for example O'Neil becomes 'O''Neil'; other types are written unquoted.
+                bool isNull = f.Value == null || f.Value is DBNull;
+                bool @string = !isNull && this.InsertFieldAsString(f.Field);
                 if (@string)
                 {
                     result.Append("'");
                 }
 
-                // A null value throws here, and DateTime and other values follow the current
-                // culture's ToString format.
-                string value = f.Value.ToString();
+                // A null is written as NULL, a date in ISO 8601 form, a bool as 1 or 0 and binary
+                // as a 0x literal; other values are written with ToString.
+                string value = isNull ? "NULL"
+                    : f.Value is DateTime date ? date.ToString("yyyy-MM-ddTHH:mm:ss.fffffff", CultureInfo.InvariantCulture)
+                    : f.Value is bool flag ? (flag ? "1" : "0")
+                    : f.Value is byte[] bytes ? "0x" + Convert.ToHexString(bytes)
+                    : f.Value.ToString();
                 result.Append(@string ? this.EscapeLiteral(value) : value);
 
                 if (@string)
@@ -613,7 +614,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
 
         private bool InsertFieldAsString(DatabaseFieldInfo field)
         {
-            return field.FieldType == DatabaseFieldType.Nvarchar || field.FieldType == DatabaseFieldType.Guid;
+            return field.FieldType == DatabaseFieldType.Nvarchar || field.FieldType == DatabaseFieldType.Guid || field.FieldType == DatabaseFieldType.DateTime;
         }
 
         /// <summary>
@@ -685,13 +686,12 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
             foreach (var f in fields)
             {
                 result.Append(f.Name);
+                // The one direction applies to every field.
+                result.Append(ascendingOrder ? " asc" : " desc");
                 result.Append(separator);
             }
 
             result.Remove(result.Length - separator.Length, separator.Length);
-            // A single direction applies to the last field only; earlier fields fall back to SQL
-            // Server's default ascending order.
-            result.Append(ascendingOrder ? " asc" : " desc");
 
             return result.ToString();
         }

@@ -37,7 +37,11 @@ namespace SqlServerStandIn
             while (position < data.Length)
             {
                 var name = Encoding.Unicode.GetString(Take(data[position++] * 2));
-                position++;
+                // Status 0x02 asks for the parameter's default, which a parameterized query has not.
+                if ((data[position++] & 0x02) != 0)
+                {
+                    throw new StandInException(8178, $"The parameterized query expects the parameter '{name}', which was not supplied.");
+                }
                 result.Add(new KeyValuePair<string, object>(name, Value()));
             }
             return result;

@@ -29,7 +29,7 @@ namespace SqlServerStandIn
 
     /// <summary>
     /// Knows the statements SQL Server has and SQLite lacks (create, drop and use of a database,
-    /// if exists, N'' literals, sys.databases, information_schema.tables) and hands the rest to
+    /// if exists, N'' and 0x literals, sys.databases, information_schema.tables) and hands the rest to
     /// SQLite as it is.
     /// </summary>
     internal sealed class SqlEngine : IDisposable
@@ -142,7 +142,7 @@ namespace SqlServerStandIn
 
         private StatementResult Query(string sql, Dictionary<string, object> parameters)
         {
-            sql = DropNationalPrefix(sql);
+            sql = ToSqliteLiterals(sql);
             RefreshCatalog(sql);
             try
             {
@@ -302,9 +302,9 @@ namespace SqlServerStandIn
         }
 
         /// <summary>
-        /// N'text' is 'text' to SQLite.
+        /// N'text' is 'text' to SQLite, and the binary 0x0A0B is X'0A0B'.
         /// </summary>
-        private static string DropNationalPrefix(string sql)
+        private static string ToSqliteLiterals(string sql)
         {
             var result = new StringBuilder();
             char quote = '\0';
@@ -328,6 +328,17 @@ namespace SqlServerStandIn
                 }
                 else if ((c == 'N' || c == 'n') && i + 1 < sql.Length && sql[i + 1] == '\'' && (i == 0 || !(char.IsLetterOrDigit(sql[i - 1]) || sql[i - 1] == '_')))
                 {
+                    continue;
+                }
+                else if (c == '0' && i + 1 < sql.Length && (sql[i + 1] == 'x' || sql[i + 1] == 'X') && (i == 0 || !(char.IsLetterOrDigit(sql[i - 1]) || sql[i - 1] == '_')))
+                {
+                    var end = i + 2;
+                    while (end < sql.Length && Uri.IsHexDigit(sql[end]))
+                    {
+                        end++;
+                    }
+                    result.Append("X'").Append(sql, i + 2, end - i - 2).Append('\'');
+                    i = end - 1;
                     continue;
                 }
                 result.Append(c);

@@ -184,7 +184,16 @@ namespace SqlServerStandIn
         private void DoRpc(byte[] payload, TokenWriter reply)
         {
             var reader = new ParameterReader(payload, BitConverter.ToInt32(payload, 0));
-            var parameters = reader.ReadProcedureCall();
+            List<KeyValuePair<string, object>> parameters;
+            try
+            {
+                parameters = reader.ReadProcedureCall();
+            }
+            catch (StandInException ex)
+            {
+                Fail(ex, reply, true);
+                return;
+            }
             var text = (string)parameters[0].Value;
             var values = new Dictionary<string, object>();
             for (var i = 2; i < parameters.Count; i++)
@@ -224,17 +233,22 @@ namespace SqlServerStandIn
             }
             catch (StandInException ex)
             {
-                reply.Error(ex.Number, ex.Message);
-                if (rpc)
-                {
-                    reply.Done(0xFF, 0x03, 0xE0, 0);
-                    reply.Bytes(0x79, 0, 0, 0, 0);
-                    reply.Done(0xFE, 0x02, 0xE0, 0);
-                }
-                else
-                {
-                    reply.Done(0xFD, 0x02, 0xC1, 0);
-                }
+                Fail(ex, reply, rpc);
+            }
+        }
+
+        private static void Fail(StandInException ex, TokenWriter reply, bool rpc)
+        {
+            reply.Error(ex.Number, ex.Message);
+            if (rpc)
+            {
+                reply.Done(0xFF, 0x03, 0xE0, 0);
+                reply.Bytes(0x79, 0, 0, 0, 0);
+                reply.Done(0xFE, 0x02, 0xE0, 0);
+            }
+            else
+            {
+                reply.Done(0xFD, 0x02, 0xC1, 0);
             }
         }
 

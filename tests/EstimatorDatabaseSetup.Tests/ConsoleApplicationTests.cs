@@ -1,4 +1,6 @@
 using System.IO;
+using VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Abstractions;
+using VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp;
 using VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles;
 using Xunit;
 
@@ -64,6 +66,27 @@ namespace EstimatorDatabaseSetup.Tests
             finally
             {
                 File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void PositionalArgumentIsAskedForOnlyWhenNotGiven()
+        {
+            var argument = new NameArgument();
+
+            Assert.False(argument.ShouldRequestValue("Sales"));
+            Assert.True(argument.ShouldRequestValue(""));
+        }
+
+        private sealed class NameArgument : CommandParameter
+        {
+            public NameArgument()
+                : base("Name", "Name", "A positional argument.")
+            {
+            }
+
+            protected override void AssignParameterCore(CommandContext context, string value)
+            {
             }
         }
     }

@@ -63,6 +63,42 @@ namespace EstimatorDatabaseSetup.Tests
             facade.DropDb("Facade2");
         }
 
+        [Fact]
+        public void NullDateBitAndBinaryValuesGoInByParametersAndByInsertScript()
+        {
+            var facade = standIn.CreateFacade();
+            facade.CreateDb("Facade3");
+            var description = new DatabaseFieldInfo("Description", DatabaseFieldType.String);
+            var data = new DatabaseFieldInfo("Data", DatabaseFieldType.Binary);
+            var done = new DatabaseFieldInfo("Done", DatabaseFieldType.Bit);
+
+            facade.InsertTableData("Facade3", "SecurityRole", new List<DatabaseFieldValue>
+            {
+                new DatabaseFieldValue(new DatabaseFieldInfo("Id", DatabaseFieldType.Guid), Guid.NewGuid()),
+                new DatabaseFieldValue(new DatabaseFieldInfo("Name", DatabaseFieldType.String), "Auditor"),
+                new DatabaseFieldValue(description, null)
+            });
+            Assert.Equal(DBNull.Value, facade.GetTableData("Facade3", "SecurityRole", new[] { description }).TopRow.GetValue(description));
+
+            facade.ExecuteScript("create table [Kinds] ([At] datetime2 not null, [Done] bit not null, [Data] varbinary(8) not null, [Description] nvarchar(10) null);", "Facade3");
+            var script = facade.GetInsertTableDataScript("Facade3", "Kinds", new List<DatabaseFieldValue>
+            {
+                new DatabaseFieldValue(new DatabaseFieldInfo("At", DatabaseFieldType.DateTime), new DateTime(2026, 12, 13, 8, 30, 0)),
+                new DatabaseFieldValue(done, true),
+                new DatabaseFieldValue(data, new byte[] { 1, 171 }),
+                new DatabaseFieldValue(description, null)
+            });
+            // The script ends in GO for sqlcmd; the facade splits batches on a lower-case go.
+            facade.ExecuteScript(script.Replace("GO", "go"), "Facade3");
+
+            Assert.Contains("values ('2026-12-13T08:30:00.0000000', 1, 0x01AB, NULL)", script);
+            var row = facade.GetTableData("Facade3", "Kinds", new[] { done, data, description }).TopRow;
+            Assert.True(row.GetValue<bool>(done));
+            Assert.Equal(new byte[] { 1, 171 }, row.GetValue<byte[]>(data));
+            Assert.Equal(DBNull.Value, row.GetValue(description));
+            facade.DropDb("Facade3");
+        }
+
         private static List<DatabaseQueryCondition> Condition(string field, DatabaseFieldType type, object value)
         {
             return new List<DatabaseQueryCondition>
