@@ -311,6 +311,8 @@ namespace SqlServerStandIn
             for (var i = 0; i < sql.Length; i++)
             {
                 var c = sql[i];
+                var next = i + 1 < sql.Length ? sql[i + 1] : '\0';
+                var startsWord = i == 0 || !(char.IsLetterOrDigit(sql[i - 1]) || sql[i - 1] == '_');
                 if (quote != '\0')
                 {
                     if (c == quote)
@@ -326,11 +328,11 @@ namespace SqlServerStandIn
                 {
                     quote = ']';
                 }
-                else if ((c == 'N' || c == 'n') && i + 1 < sql.Length && sql[i + 1] == '\'' && (i == 0 || !(char.IsLetterOrDigit(sql[i - 1]) || sql[i - 1] == '_')))
+                else if ((c == 'N' || c == 'n') && next == '\'' && startsWord)
                 {
                     continue;
                 }
-                else if (c == '0' && i + 1 < sql.Length && (sql[i + 1] == 'x' || sql[i + 1] == 'X') && (i == 0 || !(char.IsLetterOrDigit(sql[i - 1]) || sql[i - 1] == '_')))
+                else if (c == '0' && (next == 'x' || next == 'X') && startsWord)
                 {
                     var end = i + 2;
                     while (end < sql.Length && Uri.IsHexDigit(sql[end]))
