@@ -9,14 +9,14 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         public AddSysAdminCommandDescriptor()
             :base("AddSysAdmin", "Adds a system administrator account to an EstimatorFLEX dababase.")
         {
-            AddParamerer(new ServerNameCommandParameter());
-            AddParamerer(new UseWindowsAuthenticationCommandParameter());
-            AddParamerer(new DatabaseNameCommandParameter());
-            AddParamerer(new SysAdminLoginCommandParameter());
-            AddParamerer(new SysAdminPasswordCommandParameter());
-            AddParamerer(new SysAdminNameCommandParameter());
-            AddParamerer(new DatabaseAdminUserCommandParameter());
-            AddParamerer(new DatabaseAdminUserPasswordCommandParameter());
+            AddParameter(new ServerNameCommandParameter());
+            AddParameter(new UseWindowsAuthenticationCommandParameter());
+            AddParameter(new DatabaseNameCommandParameter());
+            AddParameter(new SysAdminLoginCommandParameter());
+            AddParameter(new SysAdminPasswordCommandParameter());
+            AddParameter(new SysAdminNameCommandParameter());
+            AddParameter(new DatabaseAdminUserCommandParameter());
+            AddParameter(new DatabaseAdminUserPasswordCommandParameter());
         }
     }
 }

@@ -36,7 +36,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         /// Rejects null, a parameter whose name is already present (ignoring case), and an option
         /// whose template matches another option's template (ignoring case).
         /// </summary>
-        public void AddParamerer(CommandParameter parameter)
+        public void AddParameter(CommandParameter parameter)
         {
             if (parameter == null)
             {

@@ -11,7 +11,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
     /// </summary>
     public sealed class CommandDescriptorManager : ICommandDescriptorManager
     {
-        static List<CommandDescriptor> GetCommadnDescriptors()
+        static List<CommandDescriptor> GetCommandDescriptors()
         {
             List<CommandDescriptor> items = new List<CommandDescriptor>();
             var collection = typeof(CommandDescriptorManager).GetTypeInfo().Assembly.GetTypes()
@@ -38,7 +38,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         /// Field initializer, so the scan runs once per manager instance; the manager is registered
         /// as a singleton.
         /// </summary>
-        private List<CommandDescriptor> items = GetCommadnDescriptors();
+        private List<CommandDescriptor> items = GetCommandDescriptors();
 
         public CommandDescriptorManager()
         { }

@@ -36,7 +36,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
                 if (SelectedCommand != null)
                 {
                     CommandResult result = SelectedCommand.Run();
-                    if (result.Sucess)
+                    if (result.Success)
                     {
                         return Success();
                     }
@@ -112,8 +112,8 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
 
             // This throws if the assembly has no informational version attribute; Run catches it
             // as a critical error.
-            var informationlVersion = assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
-            app.VersionOption("-v|--version", informationlVersion);
+            var informationalVersion = assembly.GetCustomAttribute<AssemblyInformationalVersionAttribute>().InformationalVersion;
+            app.VersionOption("-v|--version", informationalVersion);
             app.HelpOption("-?|-h|--help");
 
             return app;

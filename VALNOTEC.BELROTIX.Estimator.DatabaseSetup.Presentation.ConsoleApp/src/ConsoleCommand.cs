@@ -76,7 +76,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
             }
             catch (Exception ex)
             {
-                return new CommandResult() { Sucess = false, Message = ex.Message };
+                return new CommandResult() { Success = false, Message = ex.Message };
             }
         }
 

@@ -9,17 +9,17 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         public CreateDatabaseCommandDescriptor()
             :base("Create", "Creates a new EstimatorFLEX database.")
         {
-            AddParamerer(new ScriptToFileCommandParameter());
-            AddParamerer(new ServerNameCommandParameter());
-            AddParamerer(new UseWindowsAuthenticationCommandParameter());
+            AddParameter(new ScriptToFileCommandParameter());
+            AddParameter(new ServerNameCommandParameter());
+            AddParameter(new UseWindowsAuthenticationCommandParameter());
             // Passing true means the database name is not asked for when scripting to a file.
-            AddParamerer(new DatabaseNameCommandParameter(true));
-            AddParamerer(new DropExistingDatabaseCommandParameter());
-            AddParamerer(new SysAdminLoginCommandParameter());
-            AddParamerer(new SysAdminPasswordCommandParameter());
-            AddParamerer(new SysAdminNameCommandParameter());
-            AddParamerer(new DatabaseAdminUserCommandParameter());
-            AddParamerer(new DatabaseAdminUserPasswordCommandParameter());
+            AddParameter(new DatabaseNameCommandParameter(true));
+            AddParameter(new DropExistingDatabaseCommandParameter());
+            AddParameter(new SysAdminLoginCommandParameter());
+            AddParameter(new SysAdminPasswordCommandParameter());
+            AddParameter(new SysAdminNameCommandParameter());
+            AddParameter(new DatabaseAdminUserCommandParameter());
+            AddParameter(new DatabaseAdminUserPasswordCommandParameter());
         }
     }
 }

@@ -14,7 +14,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
 
         protected override void AssignParameterCore(CommandContext context, string value)
         {
-            context.GetServerInfo().ServeName = value;
+            context.GetServerInfo().ServerName = value;
         }
 
         protected override bool GetIsSupported(CommandContext context)

@@ -9,12 +9,12 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         public UpgradeDatabaseCommandDescriptor()
             :base("Upgrade", "Upgrades an EstimatorFLEX database to the current version.")
         {
-            AddParamerer(new ServerNameCommandParameter());
-            AddParamerer(new UseWindowsAuthenticationCommandParameter());
-            AddParamerer(new DatabaseAdminUserCommandParameter());
-            AddParamerer(new DatabaseAdminUserPasswordCommandParameter());
-            AddParamerer(new DatabaseNameCommandParameter());
-            AddParamerer(new ScriptToFileCommandParameter());
+            AddParameter(new ServerNameCommandParameter());
+            AddParameter(new UseWindowsAuthenticationCommandParameter());
+            AddParameter(new DatabaseAdminUserCommandParameter());
+            AddParameter(new DatabaseAdminUserPasswordCommandParameter());
+            AddParameter(new DatabaseNameCommandParameter());
+            AddParameter(new ScriptToFileCommandParameter());
         }
     }
 }

@@ -488,7 +488,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
         {
             // Values are concatenated into the connection string without quoting, so a server
             // name, user or password containing a semicolon changes which keywords are parsed.
-            var connectionString = $"Server={this.serverInfo.ServeName}; ";
+            var connectionString = $"Server={this.serverInfo.ServerName}; ";
 
             if (!string.IsNullOrWhiteSpace(dbName))
             {
@@ -546,10 +546,10 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                 result.Append(separator);
             }
 
-            var awed = result.ToString();
+            var joined = result.ToString();
             // The trailing separator is cut off, for example "[A], [B], " becomes "[A], [B]"; with
             // no fields the length would be negative and Remove throws.
-            return awed.Remove(awed.Length - separator.Length, separator.Length);
+            return joined.Remove(joined.Length - separator.Length, separator.Length);
         }
 
         /// <summary>
@@ -567,8 +567,8 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                 result.Append(separator);
             }
 
-            var awed = result.ToString();
-            return awed.Remove(awed.Length - separator.Length, separator.Length);
+            var joined = result.ToString();
+            return joined.Remove(joined.Length - separator.Length, separator.Length);
         }
 
         /// <summary>
@@ -585,8 +585,8 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                 // Nvarchar, Guid and DateTime values are quoted and have their apostrophes doubled,
                 // for example O'Neil becomes 'O''Neil'; other types are written unquoted.
                 bool isNull = f.Value == null || f.Value is DBNull;
-                bool @string = !isNull && this.InsertFieldAsString(f.Field);
-                if (@string)
+                bool quoted = !isNull && this.InsertFieldAsString(f.Field);
+                if (quoted)
                 {
                     result.Append("'");
                 }
@@ -598,9 +598,9 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                     : f.Value is bool flag ? (flag ? "1" : "0")
                     : f.Value is byte[] bytes ? "0x" + Convert.ToHexString(bytes)
                     : f.Value.ToString();
-                result.Append(@string ? this.EscapeLiteral(value) : value);
+                result.Append(quoted ? this.EscapeLiteral(value) : value);
 
-                if (@string)
+                if (quoted)
                 {
                     result.Append("'");
                 }
@@ -608,8 +608,8 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                 result.Append(separator);
             }
 
-            var awed = result.ToString();
-            return awed.Remove(awed.Length - separator.Length, separator.Length);
+            var joined = result.ToString();
+            return joined.Remove(joined.Length - separator.Length, separator.Length);
         }
 
         private bool InsertFieldAsString(DatabaseFieldInfo field)
@@ -633,8 +633,8 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
                 result.Append(separator);
             }
 
-            var awed = result.ToString();
-            return awed.Remove(awed.Length - separator.Length, separator.Length);
+            var joined = result.ToString();
+            return joined.Remove(joined.Length - separator.Length, separator.Length);
         }
 
         /// <summary>

@@ -29,15 +29,15 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 					{
 						continue;
 					}
-					string text = typeInfo.GetCustomAttribute<CommandNameAttribute>()?.Name;
-					if (string.IsNullOrEmpty(text))
+					string name = typeInfo.GetCustomAttribute<CommandNameAttribute>()?.Name;
+					if (string.IsNullOrEmpty(name))
 					{
 						// A concrete command without a name attribute fails the whole scan, not
 						// just that command.
 						throw new Exception("Command has no name attribute.");
 					}
 					DatabaseType? dbType = typeInfo.GetCustomAttribute<DatabaseTypeAttribute>()?.DbType;
-					commandInfo = new CommandInfo(item, text, dbType);
+					commandInfo = new CommandInfo(item, name, dbType);
 					list.Add(commandInfo);
 				}
 			}

@@ -61,10 +61,10 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 				DbFacade.CreateDb(context.DatabaseName);
 				Log("Database {0} created.", context.DatabaseName);
 				Log("Adding version information...");
-				IDBVersionInfo dBVersionInfo = GetDBVersionInfo(context);
+				IDBVersionInfo dbVersionInfo = GetDBVersionInfo(context);
 				// Versions are stamped right after creation so a failure in later steps still
 				// leaves a database whose version Upgrade can read.
-				versioningService.SetVersions(DbFacade, context.DatabaseName, dBVersionInfo, null);
+				versioningService.SetVersions(DbFacade, context.DatabaseName, dbVersionInfo, null);
 				Log("Adding initial data...");
 				dbInitializer.AddInitialData(DbFacade, context.DatabaseName);
 				Log("Adding default admin user...");

@@ -111,7 +111,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
             {
                 builder.AddSecurityRoleScript(role, dbFacade, dbName);
 
-                builder.AddSecurityRolePermisionsScript(role, dbFacade, dbName);
+                builder.AddSecurityRolePermissionsScript(role, dbFacade, dbName);
             }
         }
 
@@ -121,7 +121,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 
             service.AddCompanyDefaults(dbFacade, dbName, GetCompanyValues());
 
-            service.AddReportDefaults(dbFacade, dbName, GetReporDefaultValues());
+            service.AddReportDefaults(dbFacade, dbName, GetReportDefaultValues());
         }
 
         private void AddSystemSettings(StringBuilder builder, IDatabaseFacade dbFacade, string dbName)
@@ -136,7 +136,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 
             builder.Append(Environment.NewLine);
 
-            builder.Append(dbFacade.GetInsertTableDataScript(dbName, "ReportDefaults", GetReporDefaultValues()));
+            builder.Append(dbFacade.GetInsertTableDataScript(dbName, "ReportDefaults", GetReportDefaultValues()));
 
             builder.Append(Environment.NewLine);
         }
@@ -160,7 +160,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
         /// <summary>
         /// Settings are stored as one serialized string column rather than one column per setting.
         /// </summary>
-        private List<DatabaseFieldValue> GetReporDefaultValues()
+        private List<DatabaseFieldValue> GetReportDefaultValues()
         {
             var info = new ReportDefaultsInfo();
 

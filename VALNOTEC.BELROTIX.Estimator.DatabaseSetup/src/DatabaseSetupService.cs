@@ -44,7 +44,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 
             // Creation failing only because the name exists is not an error; other failures are
             // logged and rethrown.
-            if (result.Sucess) { return; }
+            if (result.Success) { return; }
 
             if (result.Error is DatabaseNameAlreadyExistsException)
             {
@@ -60,7 +60,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 
                     var r = commandInvoker.Invoke(upgradeContext);
 
-                    if (r.Sucess) { return; }
+                    if (r.Success) { return; }
 
                     logger.LogError("An error ocurred while upgrading database: {0}", r.Error);
 
@@ -143,7 +143,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
         private void MapServerConnectionInfoToContext(CommandContext context)
         {
             var info = context.GetServerInfo();
-            if (options.ServeName.IsPresent()) { info.ServeName = options.ServeName; }
+            if (options.ServeName.IsPresent()) { info.ServerName = options.ServeName; }
 
             if (options.DatabaseUser.IsPresent()) { info.DatabaseUser = options.DatabaseUser; }
             if (options.DatabaseUserPassword.IsPresent()) { info.DatabaseUserPassword = options.DatabaseUserPassword; }

@@ -64,12 +64,12 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 					// scripts for 4 and 5 in that order.
 					for (int i = currentVersions.Database.Version; i < systemCurrentVersions.Database; i++)
 					{
-						int num = i + 1;
-						Log("Processing upgrade from version {0} to version {1}...", i, num);
+						int nextVersion = i + 1;
+						Log("Processing upgrade from version {0} to version {1}...", i, nextVersion);
 						// The version object is updated before its stamp is written or scripted,
 						// so each stamp records the step just applied.
-						currentVersions.Database = VersionBaseInfo.Factory.Create(num, new TimeStamp().Serialize(), context.GetServerInfo().DatabaseUser, VersionType.Database);
-						string upgradeScript = scriptManager.GetUpgradeScript(context.DbType, num);
+						currentVersions.Database = VersionBaseInfo.Factory.Create(nextVersion, new TimeStamp().Serialize(), context.GetServerInfo().DatabaseUser, VersionType.Database);
+						string upgradeScript = scriptManager.GetUpgradeScript(context.DbType, nextVersion);
 						if (context.ScriptToFile)
 						{
 							stringBuilder.Append(upgradeScript);
@@ -80,7 +80,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 						}
 						else
 						{
-							Log("Applying upgrade {0}...", num);
+							Log("Applying upgrade {0}...", nextVersion);
 							if (DbFacade.SupportsTransactions)
 							{
 								DbFacade.ExecuteScriptWithTransaction(upgradeScript, context.DatabaseName);
@@ -97,13 +97,13 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 					string storedProcedureScript = scriptManager.GetStoredProcedureScript(context.DbType);
 					// Captured before the stored-procedure version is overwritten; after that line
 					// the comparison would always be false.
-					bool flag = currentVersions.StoredProcedures.Version < systemCurrentVersions.StoredProcedures;
+					bool storedProceduresBehind = currentVersions.StoredProcedures.Version < systemCurrentVersions.StoredProcedures;
 					currentVersions.StoredProcedures = VersionBaseInfo.Factory.Create(systemCurrentVersions.StoredProcedures, new TimeStamp().Serialize(), context.GetServerInfo().DatabaseUser, VersionType.StoredProcedures);
 					// In export mode the file is written even when only stored procedures were
 					// behind; nothing runs against the database.
 					if (context.ScriptToFile)
 					{
-						if (flag)
+						if (storedProceduresBehind)
 						{
 							stringBuilder.Append(storedProcedureScript);
 							stringBuilder.AppendLine();
@@ -114,7 +114,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 						fileManager.WriteFile(context.ScriptFileName, stringBuilder.ToString());
 						Log("Script exported to file {0}.", context.ScriptFileName);
 					}
-					else if (flag)
+					else if (storedProceduresBehind)
 					{
 						Log("Recreating stored procedures with upgrade {0}...", systemCurrentVersions.StoredProcedures);
 						if (DbFacade.SupportsTransactions)

@@ -40,7 +40,7 @@ namespace EstimatorDatabaseSetup.Tests
             var provider = Provider();
             var context = new CommandContext("Test", provider.GetRequiredService<IServerConnectionInfoFactory>());
             var info = context.GetServerInfo();
-            info.ServeName = Server;
+            info.ServerName = Server;
             info.DatabaseUser = "sa";
             info.DatabaseUserPassword = "pw";
             return provider.GetRequiredService<IDatabaseFacadeFactory>().Create(DatabaseType.SqlServer, context);

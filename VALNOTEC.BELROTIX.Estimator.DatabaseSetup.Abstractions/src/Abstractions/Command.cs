@@ -5,7 +5,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Abstractions
 {
     public class CommandResult
     {
-        public bool Sucess { get; set; }
+        public bool Success { get; set; }
 
         public string Message { get; set; }
 
@@ -52,12 +52,12 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Abstractions
 
         protected CommandResult SuccessResult()
         {
-            return new CommandResult() { Sucess = true };
+            return new CommandResult() { Success = true };
         }
 
         protected CommandResult ExceptionResult(Exception ex)
         {
-            return new CommandResult() { Sucess = false, Message = ex.Message, Error = ex };
+            return new CommandResult() { Success = false, Message = ex.Message, Error = ex };
         }
 
         protected abstract CommandResult RunCore(CommandContext context);

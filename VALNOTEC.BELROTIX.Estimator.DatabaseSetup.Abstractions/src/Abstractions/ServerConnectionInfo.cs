@@ -6,7 +6,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Abstractions
     /// </summary>
     public class ServerConnectionInfo
     {
-        public string ServeName { get; set; }
+        public string ServerName { get; set; }
 
         public string DatabaseUser { get; set; } = string.Empty;
 

@@ -12,9 +12,9 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles {
         public static void AddSecurityRoleScript(this StringBuilder builder, SecurityRoleInfo source, IDatabaseFacade dbFacade, string dbName) {
             builder.Append(Environment.NewLine);
 
-            var fieldvalues = TranslateToDbFacade(source);
+            var fieldValues = TranslateToDbFacade(source);
 
-            builder.Append(dbFacade.GetInsertTableDataScript(dbName, SecurityRoleInfo.TableName, fieldvalues));
+            builder.Append(dbFacade.GetInsertTableDataScript(dbName, SecurityRoleInfo.TableName, fieldValues));
 
             builder.Append(Environment.NewLine);
         }
@@ -49,26 +49,26 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles {
         /// <summary>
         /// Writes rows only for permissions other than Empty; features left at Empty get no row.
         /// </summary>
-        public static void AddSecurityRolePermisionsScript(this StringBuilder builder, SecurityRoleInfo source, IDatabaseFacade dbFacade, string dbName) {
+        public static void AddSecurityRolePermissionsScript(this StringBuilder builder, SecurityRoleInfo source, IDatabaseFacade dbFacade, string dbName) {
             foreach (var permission in source.GetActivePermissions()) {
                 builder.Append(Environment.NewLine);
 
-                var fieldvalues = TranslateToDbFacade(permission);
-                var script = dbFacade.GetInsertTableDataScript(dbName, "SecurityRolePermission", fieldvalues);
+                var fieldValues = TranslateToDbFacade(permission);
+                var script = dbFacade.GetInsertTableDataScript(dbName, "SecurityRolePermission", fieldValues);
                 builder.Append(script);
 
                 builder.Append(Environment.NewLine);
             }
         }
 
-        public static void EnsureValieSecurityRoleId(this Guid id) {
+        public static void EnsureValidSecurityRoleId(this Guid id) {
             id.EnsureHasValue(() => new PropertyValueIsRequiredException("Security Role Id"));
         }
         /// <summary>
         /// Name must be non-empty, at most 255 characters, use only allowed characters, and not sit
         /// inside parentheses.
         /// </summary>
-        public static void EnsureValieSecurityRoleName(this string name) {
+        public static void EnsureValidSecurityRoleName(this string name) {
             var propName = "Security Role Name";
             name.EnsureHasValue(propName);
             name.EnsureMaxLength(255, propName);
@@ -78,7 +78,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles {
         /// <summary>
         /// Description may be empty; only its length is limited to 255.
         /// </summary>
-        public static void EnsureValieSecurityRoleDescription(this string name) {
+        public static void EnsureValidSecurityRoleDescription(this string name) {
             var propName = "Security Role Description";
             name.EnsureMaxLength(255, propName);
         }

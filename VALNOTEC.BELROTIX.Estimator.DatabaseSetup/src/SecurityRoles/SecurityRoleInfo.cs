@@ -40,14 +40,14 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles {
         public string Name {
             get { return name; }
             set {
-                value.EnsureValieSecurityRoleName();
+                value.EnsureValidSecurityRoleName();
                 name = value;
             }
         }
         public string Description {
             get { return description; }
             set {
-                value.EnsureValieSecurityRoleDescription();
+                value.EnsureValidSecurityRoleDescription();
                 description = value;
             }
         }

@@ -20,11 +20,11 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles
         public SecurityRolePermission(SecurityRoleInfo role, SecurityFeature feature)
             : this(role, feature, PermissionSet.Empty) { }
 
-        public SecurityRolePermission(SecurityRoleInfo role, SecurityFeature feature, PermissionSet permissionset)
+        public SecurityRolePermission(SecurityRoleInfo role, SecurityFeature feature, PermissionSet permissionSet)
         {
             Role = role;
             Feature = feature;
-            PermissionSet = permissionset;
+            PermissionSet = permissionSet;
         }
 
         //----------------------------------------------------------------------
