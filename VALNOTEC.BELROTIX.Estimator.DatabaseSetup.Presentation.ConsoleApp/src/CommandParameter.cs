@@ -47,7 +47,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
 
             string defaultValue = GetDefaultValueCore(context);
 
-            string valueToAssign = !VALNOTEC.BELROTIX.StringUtils.HasValue(value) && VALNOTEC.BELROTIX.StringUtils.HasValue(defaultValue) ? defaultValue : value;
+            string valueToAssign = !StringUtils.HasValue(value) && StringUtils.HasValue(defaultValue) ? defaultValue : value;
 
             AssignParameterCore(context, valueToAssign);
         }
@@ -60,7 +60,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         /// </summary>
         public virtual bool ShouldRequestValue(string value)
         {
-            return (!IsOption || RequiresArgument) && !VALNOTEC.BELROTIX.StringUtils.HasValue(value);
+            return (!IsOption || RequiresArgument) && !StringUtils.HasValue(value);
         }
 
         public bool IsSupported(CommandContext context)
@@ -94,7 +94,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
 
         protected virtual bool GetIsOption()
         {
-            return VALNOTEC.BELROTIX.StringUtils.HasValue(Template);
+            return StringUtils.HasValue(Template);
         }
 
         public bool IsSecureValue
@@ -119,7 +119,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
 
         public bool HasDefaultValue(CommandContext context)
         {
-            return VALNOTEC.BELROTIX.StringUtils.HasValue(GetDefaultValueCore(context));
+            return StringUtils.HasValue(GetDefaultValueCore(context));
         }
 
         public string SecurityWarningMessage
@@ -134,7 +134,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
 
         public bool HasSecurityWarningMessage
         {
-            get { return VALNOTEC.BELROTIX.StringUtils.HasValue(SecurityWarningMessage); }
+            get { return StringUtils.HasValue(SecurityWarningMessage); }
         }
 
         protected virtual void OnBeforeAssignParameterValue(CommandContext context, string value)

@@ -124,7 +124,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
         /// </summary>
         void SetupServices()
         {
-            var services = new Microsoft.Extensions.DependencyInjection.ServiceCollection();
+            var services = new ServiceCollection();
             services.AddServices();
             ServiceProvider = services.BuildServiceProvider();
             ServiceProvider.Configure();

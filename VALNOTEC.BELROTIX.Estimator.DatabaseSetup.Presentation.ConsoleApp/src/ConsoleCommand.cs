@@ -71,8 +71,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
                 context.Initialize();
                 AssignParameterValues(context);
                 var invoker = serviceProvider.GetRequiredService<CommandInvoker>();
-                var result = invoker.Invoke(context);
-                return result;
+                return invoker.Invoke(context);
             }
             catch (Exception ex)
             {

@@ -15,7 +15,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp
 
         protected override void OnBeforeAssignParameterValue(CommandContext context, string value)
         {
-            context.ScriptToFile = VALNOTEC.BELROTIX.StringUtils.HasValue(value);
+            context.ScriptToFile = StringUtils.HasValue(value);
         }
 
         protected override void AssignParameterCore(CommandContext context, string value)

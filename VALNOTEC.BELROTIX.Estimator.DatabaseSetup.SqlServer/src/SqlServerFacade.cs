@@ -449,8 +449,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SqlServer
 
                 if (!string.IsNullOrWhiteSpace(partialScript))
                 {
-                    var batch = new SqlCommand() { CommandText = partialScript, CommandType = System.Data.CommandType.Text, Connection = connection, CommandTimeout = 0, Transaction = transaction };
-                    using (var command = batch)
+                    using (var command = new SqlCommand() { CommandText = partialScript, CommandType = System.Data.CommandType.Text, Connection = connection, CommandTimeout = 0, Transaction = transaction })
                     {
                         command.ExecuteNonQuery();
                     }

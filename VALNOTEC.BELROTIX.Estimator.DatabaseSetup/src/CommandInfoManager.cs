@@ -23,7 +23,6 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 					where t.GetTypeInfo().IsSubclassOf(typeof(Command))
 					select t)
 				{
-					CommandInfo commandInfo = null;
 					TypeInfo typeInfo = item.GetTypeInfo();
 					if (typeInfo.IsAbstract)
 					{
@@ -37,8 +36,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 						throw new Exception("Command has no name attribute.");
 					}
 					DatabaseType? dbType = typeInfo.GetCustomAttribute<DatabaseTypeAttribute>()?.DbType;
-					commandInfo = new CommandInfo(item, name, dbType);
-					list.Add(commandInfo);
+					list.Add(new CommandInfo(item, name, dbType));
 				}
 			}
 			return list;

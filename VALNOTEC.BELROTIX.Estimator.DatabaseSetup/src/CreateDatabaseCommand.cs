@@ -85,7 +85,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 		{
 			TimeStamp timeStamp = new TimeStamp();
 			ServerConnectionInfo serverInfo = context.GetServerInfo();
-			string user = (serverInfo.RequiresUserLogin() ? serverInfo.DatabaseUser : string.Empty);
+			string user = serverInfo.RequiresUserLogin() ? serverInfo.DatabaseUser : string.Empty;
 			return new DBVersionInfo
 			{
 				Database = VersionBaseInfo.Factory.Create(VersioningService.CurrentVersion, timeStamp.Serialize(), user, VersionType.Database),

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text;
 
 namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 {
@@ -73,7 +72,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
 
                 using (var reader = new StreamReader(resourceStream))
                 {
-                    return new StringBuilder(reader.ReadToEnd()).ToString();
+                    return reader.ReadToEnd();
                 }
             }
         }

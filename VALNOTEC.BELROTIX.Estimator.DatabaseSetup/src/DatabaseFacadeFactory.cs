@@ -37,8 +37,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup
                 throw new DatabaseFacadeNotFoundForDatabaseTypeException(type);
             }
 
-            var instance = Activator.CreateInstance(info.FacadeType, context, serviceProvider) as IDatabaseFacade;
-            return instance;
+            return Activator.CreateInstance(info.FacadeType, context, serviceProvider) as IDatabaseFacade;
         }
 
         #endregion IDatabaseFacadeFactory members

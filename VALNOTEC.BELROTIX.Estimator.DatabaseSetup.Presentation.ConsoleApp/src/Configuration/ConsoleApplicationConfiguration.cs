@@ -1,7 +1,6 @@
 using Microsoft.Extensions.DependencyInjection;
 using System;
 using VALNOTEC.BELROTIX.Logging;
-using Microsoft.Extensions.Configuration;
 
 namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp.Configuration
 {
@@ -11,7 +10,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.Presentation.ConsoleApp.Conf
         {
             services.AddBelrotixLogging();
             // Passed null, so no configuration source is supplied to the database setup services.
-            services.AddDbSetup((IConfiguration)null);
+            services.AddDbSetup(null);
             services.AddSingleton<ICommandDescriptorManager, CommandDescriptorManager>();
             return services;
         }
