@@ -54,7 +54,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles {
                 builder.Append(Environment.NewLine);
 
                 var fieldValues = TranslateToDbFacade(permission);
-                var script = dbFacade.GetInsertTableDataScript(dbName, "SecurityRolePermission", fieldValues);
+                var script = dbFacade.GetInsertTableDataScript(dbName, SecurityRolePermission.TableName, fieldValues);
                 builder.Append(script);
 
                 builder.Append(Environment.NewLine);

@@ -23,7 +23,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles
 
             //------------------
             List<DatabaseFieldValue> values = roleInfo.TranslateToDbFacade();
-            dbFacade.InsertTableData(databaseName, "SecurityRole", values);
+            dbFacade.InsertTableData(databaseName, SecurityRoleInfo.TableName, values);
 
             // One insert per permission, with no batching or transaction here. A failure partway
             // through leaves the role row and some of its permissions in place.
@@ -54,7 +54,7 @@ namespace VALNOTEC.BELROTIX.Estimator.DatabaseSetup.SecurityRoles
 
             // Existence is decided by Id alone. A role with the same name but a different Id is
             // not detected.
-            return dbFacade.TableHasData(databaseName, "SecurityRole", conditions);
+            return dbFacade.TableHasData(databaseName, SecurityRoleInfo.TableName, conditions);
         }
     }
 }
